@@ -70,7 +70,7 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
 
                 // An activation string is built only for a key that passes the syntax check.
                 // Otherwise the text tells the user the syntax is invalid.
-                if (syntaxCheckResult == ValidationResult.Ok)
+                if (syntaxCheckResult == ValidationResult.Valid)
                     return _offlineActivator.BuildOfflineActivationString(LicenseKey.Trim());
 
                 return Translation.InvalidLicenseKeySyntax;

@@ -1,0 +1,7 @@
+namespace taldario.PDFCreator.Setup.Shared.Installer
+{
+    public interface IDefaultInstallPathProvider
+    {
+        string GetPath();
+    }
+}
