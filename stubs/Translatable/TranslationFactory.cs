@@ -30,7 +30,7 @@ namespace Translatable
         }
 
         /// <summary>
-        /// Looks up each writable string property of T under msgctxt = the class name and
+        /// Looks up each writable string property of T under msgctxt = the name of the class that declares it and
         /// msgid = its English text.
         /// </summary>
         public T CreateTranslation<T>() where T : ITranslatable, new()
@@ -42,7 +42,7 @@ namespace Translatable
             foreach (var property in properties)
             {
                 var english = (string)property.GetValue(translation);
-                if (english != null && _catalog.TryGetValue(typeof(T).Name + '\u0004' + english, out var translated))
+                if (english != null && _catalog.TryGetValue(property.DeclaringType.Name + '\u0004' + english, out var translated))
                     property.SetValue(translation, translated);
             }
 
