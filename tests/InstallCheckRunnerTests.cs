@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Win32;
 using taldario.PDFCreator.Setup.GUI;
-using taldario.PDFCreator.Setup.GUI.Installer;
 using taldario.PDFCreator.Setup.GUI.Workflow;
 using taldario.PDFCreator.Setup.Shared.Helper;
 using Xunit;
@@ -12,35 +11,32 @@ namespace taldario.PDFCreator.Setup.Tests
     {
         private static TestServer _server;
 
-        private static string Report(SetupStatusProvider statusProvider, UserInput userInput, string field)
+        private static string Report(Action<SetupStatus> setStatus, UserInput userInput, string field)
         {
-            TestHelper.WritePackage("ProductVersion=5.2.1.345\nUpgradeCode={1}");
-            var runner = new SetupRunner(new RuntimeFileLocationProvider(), new SetupParamsHelper(), new InnoSetupHelper());
-            runner.InitSetup();
+            var program = WorkflowTests.CreateProgram("free");
+            setStatus(program.SetupStatusProvider.Status);
             using (_server = new TestServer(path => path == "/install-check" ? "id42\n" : null))
             {
-                new InstallCheckRunner(statusProvider, EditionProperties.ForEdition("free"), new PDFCreatorVersionHelper(runner),
-                    new PdfArchitectTool(new RuntimeFileLocationProvider())).Run(userInput, DateTime.Now.AddSeconds(-95.7));
+                program.InstallCheckRunner.Run(userInput, DateTime.Now.AddSeconds(-95.7));
                 return _server.Form?[field];
             }
         }
 
         private static string ExitStatusFor(SetupResult result, bool isCompleted)
         {
-            var statusProvider = new SetupStatusProvider();
-            statusProvider.Status.Result = result;
-            statusProvider.Status.IsCompleted = isCompleted;
-            return Report(statusProvider, new UserInput(), "ExitStatus");
+            return Report(status =>
+            {
+                status.Result = result;
+                status.IsCompleted = isCompleted;
+            }, new UserInput(), "ExitStatus");
         }
 
         [Fact]
         public void Report_IsSent_AndTheInstallIdHandedToTheArchitectInstaller()
         {
-            var statusProvider = new SetupStatusProvider();
-            statusProvider.Status.CurrentStep = WorkflowStep.FinalStep;
             var userInput = new UserInput { LanguageIso2LetterCode = "de", PdfArchitectIsSelected = true };
 
-            Assert.Equal("5.2.1.345", Report(statusProvider, userInput, "Version"));
+            Assert.Equal("5.2.1.345", Report(status => status.CurrentStep = WorkflowStep.FinalStep, userInput, "Version"));
             Assert.Equal("de", _server.Form["Language"]);
             Assert.Equal("95", _server.Form["InstallDurationS"]);
             Assert.Equal("6", _server.Form["InitialMessageHandling"]);
@@ -64,10 +60,10 @@ namespace taldario.PDFCreator.Setup.Tests
         [Fact]
         public void Components_ListTheSelectedOnesInOrder()
         {
-            Assert.Equal("PDFARCHITECT,HOTFOLDER,IMAGES2PDF", Report(new SetupStatusProvider(),
+            Assert.Equal("PDFARCHITECT,HOTFOLDER,IMAGES2PDF", Report(status => { },
                 new UserInput { PdfArchitectIsSelected = true, HotFolderIsSelected = true, Images2PdfIsSelected = true }, "Components"));
-            Assert.Equal("HOTFOLDER", Report(new SetupStatusProvider(), new UserInput { HotFolderIsSelected = true }, "Components"));
-            Assert.Equal("", Report(new SetupStatusProvider(), new UserInput(), "Components"));
+            Assert.Equal("HOTFOLDER", Report(status => { }, new UserInput { HotFolderIsSelected = true }, "Components"));
+            Assert.Equal("", Report(status => { }, new UserInput(), "Components"));
         }
     }
 }
