@@ -31,7 +31,7 @@ namespace taldario.PDFCreator.Setup.GUI
     /// The start. Builds one shared instance of each service for the edition that the first
     /// argument names (free, professional or server; none means free) and runs the setup.
     /// </summary>
-    public class Program
+    public class Program : IMainWindowLauncher
     {
         public readonly string Edition;
         public readonly EditionProperties EditionProperties;
@@ -73,7 +73,7 @@ namespace taldario.PDFCreator.Setup.GUI
         public static void Main(string[] args)
         {
             var program = new Program(args.FirstOrDefault()?.ToLowerInvariant() ?? "free");
-            program.CreateWorkflow(program.CreateMainWindowLauncher()).Run();
+            program.CreateWorkflow(program).Run();
         }
 
         public InteractiveSetupWorkflow CreateWorkflow(IMainWindowLauncher mainWindowLauncher)
@@ -93,6 +93,15 @@ namespace taldario.PDFCreator.Setup.GUI
 
             return new InteractiveSetupWorkflow(mainWindowLauncher, SetupRunner, launchConditions, UserInputHelper,
                 InstallCheckRunner, PrinterHelper, SettingsBackup);
+        }
+
+        /// <summary>
+        /// Builds the window after the launch conditions, when the package's version and the
+        /// system's language are known.
+        /// </summary>
+        public void LaunchMainWindow(UserInput userInput)
+        {
+            CreateMainWindowLauncher().LaunchMainWindow(userInput);
         }
 
         /// <summary>

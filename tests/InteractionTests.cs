@@ -22,8 +22,7 @@ namespace taldario.PDFCreator.Setup.Tests
             _interactionRequest.Register<MessageInteraction>(viewModel.SetInteraction);
             var expected = new Dictionary<MessageOptions, string>
             {
-                [MessageOptions.OK] = "OK", [MessageOptions.OKCancel] = "OK,Cancel",
-                [MessageOptions.YesNo] = "Yes,No", [MessageOptions.YesNoCancel] = "Yes,No,Cancel"
+                [MessageOptions.OK] = "OK", [MessageOptions.YesNo] = "Yes,No"
             };
 
             foreach (var options in expected)

@@ -55,15 +55,11 @@ namespace taldario.PDFCreator.Setup.Tests
         }
 
         [Fact]
-        public void RefusedActivationAndUnlistedError_AreInvalid()
+        public void RefusedActivation_IsInvalid()
         {
             var blocked = StatusFor(LicenseType.Perpetual, 30, 300, Result.Blocked);
             Assert.Equal(_translation.LicenseStatusBlocked, blocked.StatusString);
             Assert.False(blocked.LicenseIsValid);
-
-            var unlisted = new LicenseStatusHelper().DetermineLicenseStatus(
-                Option.None<Activation, LicenseError>(LicenseError.NoActivation), _translation);
-            Assert.Equal(_translation.LicenseStatusError, unlisted.StatusString);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace taldario.PDFCreator.Setup.Tests
 
         private static MessageInteraction RecordMessages(Program program)
         {
-            var recorded = new MessageInteraction(null, MessageOptions.OK, MessageIcon.Info);
+            var recorded = new MessageInteraction(null, MessageOptions.OK, MessageIcon.Error);
             program.InteractionRequest.Register<MessageInteraction>((message, finish) =>
             {
                 recorded.Text = message.Text;
@@ -65,7 +65,7 @@ namespace taldario.PDFCreator.Setup.Tests
 
             start.LicenseKey = "abcde-fghij-klmno-pqrst-uvwxy-z1234";
             await start.CheckLicenseKeyCommand.ExecuteAsync(null);
-            Assert.Equal(start.Translation.LicenseStatusNoServerConnection, start.LicenseStatus.StatusString);
+            Assert.Equal(start.Translation.LicenseStatusInvalidLicenseKey, start.LicenseStatus.StatusString);
             await start.StartInstallCommand.ExecuteAsync(null);
 
             Assert.Equal("ABCDE-FGHIJ-KLMNO-PQRST-UVWXY-Z1234", start.LicenseKey);

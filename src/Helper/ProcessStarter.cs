@@ -19,7 +19,7 @@ namespace taldario.PDFCreator.Setup.Helper
 
         public Process StartWithSameElevation(string fileName, string arguments)
         {
-            return Process.Start(new ProcessStartInfo(fileName, arguments));
+            return Process.Start(new ProcessStartInfo(fileName, arguments) { UseShellExecute = false });
         }
     }
 }

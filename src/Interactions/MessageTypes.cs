@@ -3,14 +3,11 @@ namespace taldario.PDFCreator.Setup.GUI.Interactions
     public enum MessageOptions
     {
         OK,
-        OKCancel,
-        YesNo,
-        YesNoCancel
+        YesNo
     }
 
     public enum MessageIcon
     {
-        Info,
         Question,
         Warning,
         Error

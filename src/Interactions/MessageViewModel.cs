@@ -38,12 +38,8 @@ namespace taldario.PDFCreator.Setup.GUI.Interactions
         {
             switch (Interaction?.Buttons)
             {
-                case MessageOptions.OKCancel:
-                    return new[] { MessageResponse.OK, MessageResponse.Cancel };
                 case MessageOptions.YesNo:
                     return new[] { MessageResponse.Yes, MessageResponse.No };
-                case MessageOptions.YesNoCancel:
-                    return new[] { MessageResponse.Yes, MessageResponse.No, MessageResponse.Cancel };
                 default:
                     return new[] { MessageResponse.OK };
             }

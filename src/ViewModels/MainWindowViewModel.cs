@@ -108,6 +108,7 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
                 if (!(errorStep?.ViewModel is ErrorViewModel vm))
                     return false;
 
+                CloseButtonAction = errorStep.CloseButtonAction;
                 ContentWindow = errorStep.UserControl;
                 await vm.ShowError(ex.ToString());
                 return true;

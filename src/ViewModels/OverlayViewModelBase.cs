@@ -29,6 +29,7 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
             _finishInteraction = finishInteraction;
             HandleInteractionObjectChanged();
             RaisePropertyChanged(nameof(Interaction));
+            RaisePropertyChanged(nameof(Title));
         }
 
         protected virtual void HandleInteractionObjectChanged()

@@ -29,8 +29,7 @@ namespace taldario.LicenseValidator.Interface.Data
     {
         NoLicenseKey,
         NoServerConnection,
-        LsaWrongFormat,
-        NoActivation
+        LsaWrongFormat
     }
 
     public enum LicenseType

@@ -63,11 +63,9 @@ namespace taldario.LicenseValidator.Bootstrapping
             key = _syntaxChecker.NormalizeLicenseKey(key);
             if (key.Length == 0)
                 return Option.None<Activation, LicenseError>(LicenseError.NoLicenseKey);
-            if (_syntaxChecker.ValidateLicenseKey(key) != ValidationResult.Valid)
-                return Option.Some<Activation, LicenseError>(Refused(key, _config.MachineIdGenerator.GetMachineId()));
 
-            // No licence server exists, so a well-formed key never gets an answer.
-            return Option.None<Activation, LicenseError>(LicenseError.NoServerConnection);
+            // The stand-in server refuses every key, well-formed or not.
+            return Option.Some<Activation, LicenseError>(Refused(key, _config.MachineIdGenerator.GetMachineId()));
         }
 
         public string BuildOfflineActivationString(string key)

@@ -9,17 +9,12 @@ namespace Tulpep.ActiveDirectoryObjectPicker
     [Flags]
     public enum ObjectTypes
     {
-        None = 0,
-        Users = 1,
-        Groups = 2,
-        Computers = 4,
-        All = Users | Groups | Computers
+        Users = 1
     }
 
     [Flags]
     public enum Locations
     {
-        None = 0,
         LocalComputer = 1,
         JoinedDomain = 2,
         All = LocalComputer | JoinedDomain

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.Win32;
 using WixSharp.CommonTasks;
@@ -44,7 +45,8 @@ namespace WixSharp.UI
         {
             try
             {
-                Log("Install " + _msiFile + " " + arguments);
+                // The service account's password stays out of the log, which the error page offers to open.
+                Log("Install " + _msiFile + " " + Regex.Replace(arguments, "SERVICE_PASSWORD=\".*?\"(?= [A-Z_]+=|$)", "SERVICE_PASSWORD=**********"));
                 var package = ReadPackage(_msiFile);
                 if (!package.TryGetValue("UpgradeCode", out var upgradeCode) || !package.TryGetValue("ProductVersion", out var version) || !Version.TryParse(version, out _))
                     throw new InvalidDataException("The package lacks a valid ProductVersion or UpgradeCode.");
