@@ -14,7 +14,7 @@ namespace taldario.PDFCreator.Setup.GUI.Interactions
     }
 
     /// <summary>
-    /// Cancel is also the answer of a message that was closed without a button.
+    /// Cancel is the answer of a message that was closed without a button.
     /// </summary>
     public enum MessageResponse
     {

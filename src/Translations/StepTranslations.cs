@@ -84,7 +84,6 @@ namespace taldario.PDFCreator.Setup.GUI.Translations
     {
         public string Title { get; private set; } = "PDFCreator Setup";
         public string OK { get; private set; } = "OK";
-        public string Cancel { get; private set; } = "Cancel";
         public string Yes { get; private set; } = "Yes";
         public string No { get; private set; } = "No";
 
@@ -92,14 +91,12 @@ namespace taldario.PDFCreator.Setup.GUI.Translations
         {
             switch (response)
             {
-                case MessageResponse.OK:
-                    return OK;
                 case MessageResponse.Yes:
                     return Yes;
                 case MessageResponse.No:
                     return No;
                 default:
-                    return Cancel;
+                    return OK;
             }
         }
     }
