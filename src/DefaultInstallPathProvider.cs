@@ -15,9 +15,11 @@ namespace taldario.PDFCreator.Setup.GUI
         {
             try
             {
-                var registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\taldario\PDFCreator\Program");
-                var appPath = registryKey?.GetValue("ApplicationPath")?.ToString();
-                return !string.IsNullOrEmpty(appPath) ? appPath : PathSafe.Combine(Environment.GetEnvironmentVariable("PROGRAMFILES"), "PDFCreator");
+                using (var registryKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\taldario\PDFCreator\Program"))
+                {
+                    var appPath = registryKey?.GetValue("ApplicationPath")?.ToString();
+                    return !string.IsNullOrEmpty(appPath) ? appPath : PathSafe.Combine(Environment.GetEnvironmentVariable("PROGRAMFILES"), "PDFCreator");
+                }
             }
             catch (global::System.Exception)
             {

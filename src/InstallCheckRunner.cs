@@ -82,7 +82,7 @@ namespace taldario.PDFCreator.Setup.GUI
 
         /// <summary>
         /// Order matters: an actual result wins first. A completed run without a success result
-        /// counts as aborted by the user, and anything else counts as failed.
+        /// counts as failed, and a run that never completed counts as aborted by the user.
         /// </summary>
         private InstallCheckHelper.ExitStatus GetExitStatus(SetupStatus status)
         {
@@ -91,8 +91,8 @@ namespace taldario.PDFCreator.Setup.GUI
             if (status.Result == SetupResult.Success)
                 return InstallCheckHelper.ExitStatus.CompletedSuccessfully;
             if (status.IsCompleted)
-                return InstallCheckHelper.ExitStatus.AbortedByUser;
-            return InstallCheckHelper.ExitStatus.Failed;
+                return InstallCheckHelper.ExitStatus.Failed;
+            return InstallCheckHelper.ExitStatus.AbortedByUser;
         }
 
         /// <summary>

@@ -49,12 +49,12 @@ namespace taldario.PDFCreator.Setup.Tests
         }
 
         [Fact]
-        public void ExitStatus_ResultFirst_ThenCompletedCountsAsAborted_ElseFailed()
+        public void ExitStatus_ResultFirst_ThenCompletedCountsAsFailed_ElseAborted()
         {
             Assert.Equal("CompletedWithWarnings", ExitStatusFor(SetupResult.SuccessWithProblems, true));
             Assert.Equal("CompletedSuccessfully", ExitStatusFor(SetupResult.Success, true));
-            Assert.Equal("AbortedByUser", ExitStatusFor(SetupResult.Failed, true));
-            Assert.Equal("Failed", ExitStatusFor(SetupResult.Unknown, false));
+            Assert.Equal("Failed", ExitStatusFor(SetupResult.Failed, true));
+            Assert.Equal("AbortedByUser", ExitStatusFor(SetupResult.Unknown, false));
         }
 
         [Fact]

@@ -49,6 +49,8 @@ namespace taldario.PDFCreator.Setup.Tests
             Assert.StartsWith(start.Translation.NoAccessToPath, message.Text);
             Assert.Equal("Installieren", start.InstallButtonText);
 
+            start.InstallDirectory = @"C:\";
+            Assert.StartsWith(@"C:\", userInput.InstallDirectory);
             start.InstallDirectory = Path.GetDirectoryName(InstallDirectory);
             await start.StartInstallCommand.ExecuteAsync(null);
             Assert.True(step.IsCompleted);

@@ -48,7 +48,7 @@ namespace taldario.PDFCreator.Setup.Tests
                         program.UserInputHelper, program.InstallCheckRunner, program.PrinterHelper, program.SettingsBackup).Run();
 
                     Assert.True(launcher.UserInput.PdfArchitectIsSelected);
-                    Assert.Equal("Failed", server.Form["ExitStatus"]);
+                    Assert.Equal("AbortedByUser", server.Form["ExitStatus"]);
                     Assert.Equal("PDFCreator", Registry.CurrentUser.OpenSubKey(@"Software\taldario\PDFCreator\SettingsBackup").GetValue("Printer"));
                 }
             }

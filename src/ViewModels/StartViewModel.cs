@@ -117,7 +117,8 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
             get => _userInput.InstallDirectory;
             set
             {
-                value = value.TrimEnd('\\');
+                if (!value.EndsWith(":\\"))
+                    value = value.TrimEnd('\\');
                 if (!value.EndsWith("PDFCreator"))
                     value = PathSafe.Combine(value, "PDFCreator");
 

@@ -84,9 +84,8 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
             try
             {
                 using (var webClient = new WebClient())
+                using (_downloadCancellationTokenSource.Token.Register(webClient.CancelAsync))
                 {
-                    _downloadCancellationTokenSource.Token.Register(webClient.CancelAsync);
-
                     webClient.DownloadProgressChanged += WebClient_DownloadProgressChanged;
                     await webClient.DownloadFileTaskAsync(new Uri(Interaction.Url), tempSetupFilename);
                 }
