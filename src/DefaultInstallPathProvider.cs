@@ -21,7 +21,7 @@ namespace taldario.PDFCreator.Setup.GUI
                     return !string.IsNullOrEmpty(appPath) ? appPath : PathSafe.Combine(Environment.GetEnvironmentVariable("PROGRAMFILES"), "PDFCreator");
                 }
             }
-            catch (global::System.Exception)
+            catch (Exception)
             {
                 // Any registry or path error gives this fixed default instead of an exception.
                 return @"C:\Program Files\PDFCreator";

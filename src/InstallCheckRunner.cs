@@ -63,7 +63,7 @@ namespace taldario.PDFCreator.Setup.GUI
                     numberOfRecentMainWindowNavigation, exitReason);
                 var runtimeProperties = new SetupRuntimeProperties(userInput.ProxyAddress, userInput.ProxyUsername,
                     userInput.ProxyPassword, string.Join(",", setupComponents), SetupMode.Install,
-                    Environment.Is64BitOperatingSystem, new Shared.Helper.Tools(), new Kernel32());
+                    Environment.Is64BitOperatingSystem, new Tools(), new Kernel32());
                 var installCheckResult = new InstallCheckHelper(runtimeProperties, new WebRequestSender(), NLogLogger.CreateLogger()).RunInstallCheck(installCheckProperties);
                 // The editor gets the install id with the "pdfc_" prefix, so this must follow
                 // RunInstallCheck.

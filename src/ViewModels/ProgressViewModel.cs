@@ -35,13 +35,13 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
 
         private readonly TaskCompletionSource<object> _taskCompletionSource = new TaskCompletionSource<object>();
         private IPrinterHelper _printerHelper;
-        private readonly taldario.PDFCreator.Setup.GUI.Helper.ISettingsBackup _settingsBackup;
+        private readonly ISettingsBackup _settingsBackup;
 
         public bool IsRunning { get; private set; } = true;
 
         public virtual bool ShowAdPanel { get; set; } = false;
 
-        public ProgressViewModel(IPdfArchitectTool pdfArchitectTool, ITranslationUpdater translationUpdater, ISetupRunner setupRunner, IPrinterInstaller printerInstaller, IEditionProperties editionProperties, ISetupStatusProvider setupStatusProvider, IUserInputHelper userInputHelper, IPrinterHelper printerHelper, taldario.PDFCreator.Setup.GUI.Helper.ISettingsBackup settingsBackup) : base(translationUpdater)
+        public ProgressViewModel(IPdfArchitectTool pdfArchitectTool, ITranslationUpdater translationUpdater, ISetupRunner setupRunner, IPrinterInstaller printerInstaller, IEditionProperties editionProperties, ISetupStatusProvider setupStatusProvider, IUserInputHelper userInputHelper, IPrinterHelper printerHelper, ISettingsBackup settingsBackup) : base(translationUpdater)
         {
             _pdfArchitectTool = pdfArchitectTool;
             _setupRunner = setupRunner;
