@@ -46,8 +46,8 @@ namespace taldario.PDFCreator.Setup.GUI
                 var exitStatus = this.GetExitStatus(status);
                 var exitReason = InstallCheckHelper.ExitReason.None;
                 // The current workflow step is sent as the integer value of its enum.
-                var initialMessagehandling = (int)_setupStatusProvider.Status.CurrentStep;
-                var instalDurationS = startTime == null
+                var initialMessageHandling = (int)_setupStatusProvider.Status.CurrentStep;
+                var installDurationS = startTime == null
                     ? 0
                     : (int)(DateTime.Now - startTime.Value).TotalSeconds;
                 var numberOfRecentMainWindowNavigation = 3;
@@ -59,7 +59,7 @@ namespace taldario.PDFCreator.Setup.GUI
                     string.Empty,
                     string.Empty,
                     campaign, isUpdate, pdfArchitectSelected, userInput.PdfArchitectSecondChanceSelection, acrobatIsPresent,
-                    showingAdvancedOptions, exitStatus, initialMessagehandling, instalDurationS,
+                    showingAdvancedOptions, exitStatus, initialMessageHandling, installDurationS,
                     numberOfRecentMainWindowNavigation, exitReason);
                 var runtimeProperties = new SetupRuntimeProperties(userInput.ProxyAddress, userInput.ProxyUsername,
                     userInput.ProxyPassword, string.Join(",", setupComponents), SetupMode.Install,

@@ -22,7 +22,7 @@ namespace taldario.PDFCreator.Setup.GUI
 
         public SetupResult Result { get; set; }
 
-        public ExitReason ErrorMessage { get; set; }
+        public ExitReason ErrorReason { get; set; }
 
         public enum ExitReason
         {

@@ -187,7 +187,7 @@ namespace taldario.PDFCreator.Setup.Tests
         {
             var (status, error, final) = await Progress("ProductVersion=5.2.1.345\nUpgradeCode={1}", false);
 
-            Assert.Equal((SetupResult.SuccessWithProblems, SetupStatus.ExitReason.PrinterError, -1), (status.Result, status.ErrorMessage, status.MsiExitCode));
+            Assert.Equal((SetupResult.SuccessWithProblems, SetupStatus.ExitReason.PrinterError, -1), (status.Result, status.ErrorReason, status.MsiExitCode));
             Assert.True(final.IsStepRequired(null));
             Assert.False(error.IsStepRequired(null));
         }
@@ -197,7 +197,7 @@ namespace taldario.PDFCreator.Setup.Tests
         {
             var (status, error, final) = await Progress("ProductVersion=5.2.1.345", true);
 
-            Assert.Equal((SetupResult.Failed, SetupStatus.ExitReason.GenericMsiError, 1603), (status.Result, status.ErrorMessage, status.MsiExitCode));
+            Assert.Equal((SetupResult.Failed, SetupStatus.ExitReason.GenericMsiError, 1603), (status.Result, status.ErrorReason, status.MsiExitCode));
             Assert.False(final.IsStepRequired(null));
             Assert.True(error.IsStepRequired(null));
             var step = error.ExecuteWorkflowStep(null);

@@ -32,13 +32,13 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
 
         public IUrlOpenCommand UrlOpenCommand { get; }
 
-        public OfflineActivationViewModel(ITranslationUpdater translationUpdater, ILicenseCheckerBuilder licenseChecker, ILicenseStatusHelper licenseStatusHelper, IInteractionRequest interactionRequest, IUrlOpenCommand urlOpenCommand)
+        public OfflineActivationViewModel(ITranslationUpdater translationUpdater, ILicenseCheckerBuilder licenseCheckerBuilder, ILicenseStatusHelper licenseStatusHelper, IInteractionRequest interactionRequest, IUrlOpenCommand urlOpenCommand)
             : base(translationUpdater)
         {
             _licenseStatusHelper = licenseStatusHelper;
             _interactionRequest = interactionRequest;
-            // With no checker, _offlineActivator stays null.
-            _offlineActivator = licenseChecker?.GetOfflineActivator();
+            // With no builder, _offlineActivator stays null.
+            _offlineActivator = licenseCheckerBuilder?.GetOfflineActivator();
             _licenseKeySyntaxChecker = new LicenseKeySyntaxChecker();
             _userInput = new UserInput();
             // Starting as invalid keeps Continue disabled until an answer has been validated.

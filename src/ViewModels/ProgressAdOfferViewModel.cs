@@ -88,7 +88,7 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
                         {
                             // The overlay runs as a separate process. The main window is unhidden
                             // only after that process exits.
-                            var bannerTask = Task.Run(() =>
+                            var overlayTask = Task.Run(() =>
                             {
                                 _processStarter.StartWithSameElevation(overlayBanner.ExePath, overlayBanner.Arguments)
                                     .WaitForExit();
@@ -97,7 +97,7 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
 
                             // Waits at most 60 s for the overlay, then proceeds to await the
                             // install even if the overlay is still open.
-                            await Task.WhenAny(Task.Delay(TimeSpan.FromSeconds(60)), bannerTask);
+                            await Task.WhenAny(Task.Delay(TimeSpan.FromSeconds(60)), overlayTask);
                             break;
                         }
 

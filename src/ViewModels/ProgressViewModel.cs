@@ -114,7 +114,7 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
 
             SetupStatus status = _setupStatusProvider.Status;
             // Stays Unknown until the run ends. A failure code replaces it below.
-            status.ErrorMessage = SetupStatus.ExitReason.Unknown;
+            status.ErrorReason = SetupStatus.ExitReason.Unknown;
 
             await _setupRunner.RunInstall(_userInput);
             status.IsCompleted = true;
@@ -123,7 +123,7 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
             if (!acceptedResultCodes.Contains(resultCode))
             {
                 status.MsiExitCode = resultCode;
-                status.ErrorMessage = SetupStatus.ExitReason.GenericMsiError;
+                status.ErrorReason = SetupStatus.ExitReason.GenericMsiError;
                 status.Result = SetupResult.Failed;
                 // On an MSI failure, the printer, PDF Architect and settings restore steps are all
                 // skipped.
@@ -141,7 +141,7 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
                 if (!await _printerInstaller.InstallOrUpdatePrinterIfRequired(_userInput.InstallDirectory, missingPrinters))
                 {
                     status.MsiExitCode = -1;
-                    status.ErrorMessage = SetupStatus.ExitReason.PrinterError;
+                    status.ErrorReason = SetupStatus.ExitReason.PrinterError;
                     // A printer failure does not stop the remaining steps. It downgrades the
                     // result to SuccessWithProblems.
                     status.Result = SetupResult.SuccessWithProblems;
