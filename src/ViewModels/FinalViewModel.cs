@@ -129,10 +129,10 @@ namespace taldario.PDFCreator.Setup.GUI.ViewModels
         private string BuildUrl(UserInput userInput)
         {
             var version = GetNormalizedVersionString();
-            var licenseKeys = userInput.LicenseKey;
+            var licenseKey = userInput.LicenseKey;
             var editionKey = _editionProperties.PrioritySupportKey;
 
-            return "https://go.example/priority-support" + "?edition=" + editionKey + "&" + "version=" + version + "&" + "license_key=" + licenseKeys;
+            return "https://go.example/priority-support?edition=" + editionKey + "&version=" + version + "&license_key=" + licenseKey;
         }
 
         /// <summary>
