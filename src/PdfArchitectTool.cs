@@ -18,8 +18,7 @@ namespace taldario.PDFCreator.Setup.GUI
 
         public bool IsInstalled()
         {
-            return KeyExists(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\PDF Architect")
-                   || KeyExists(@"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall\PDF Architect");
+            return UninstallRegistry.HasEntry("PDF Architect");
         }
 
         /// <summary>
@@ -55,12 +54,6 @@ namespace taldario.PDFCreator.Setup.GUI
             Directory.CreateDirectory(userInput.InstallDirectory);
             File.Copy(source, target, true);
             return target;
-        }
-
-        private static bool KeyExists(string path)
-        {
-            using (var key = Registry.LocalMachine.OpenSubKey(path))
-                return key != null;
         }
     }
 }
